@@ -1,5 +1,4 @@
 using System;
-using Android.Util;
 using Microsoft.Extensions.Logging;
 using WelbeBex.ImageLoader;
 
