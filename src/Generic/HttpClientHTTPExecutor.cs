@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Reflection;
@@ -116,9 +117,9 @@ public class HttpClientHTTPExecutor : IHTTPExecutor
 						// error.
 						Log.Warning ("Couldn't parse response body. Perhaps empty? " + (ex.Message ?? ex.ToString ()), null);
 					}
-					foreach (var kvp in response.Headers) {
-						// Repeated headers are joined with commas; content headers from
-						// response.Content.Headers are not copied.
+					foreach (var kvp in response.Headers.Concat (response.Content.Headers)) {
+						// Repeated headers are joined with commas; content headers such as
+						// Content-Type are copied with the others.
 						headers [kvp.Key] = string.Join (",", kvp.Value);
 					}
 				} catch (Exception ex) {

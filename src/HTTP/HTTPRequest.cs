@@ -241,18 +241,21 @@ namespace WelbeBex.Xplat.HTTP
 			IHTTPOperation op = null;
 
 			if (cancellationTokenSource != null) {
-				// Cancelling before op is assigned does nothing, so an early cancel is lost.
+				// A cancel ends the awaited task as cancelled, since a cancelled op never calls
+				// back; one that comes before op is assigned cancels op below.
 				cancellationTokenSource.Token.Register (() => {
 					if (op != null)
 						op.Cancel ();
+					wrapperTask.TrySetCanceled ();
 				});
 			}
 
-			// Uses the current SynchronizationContext; a cancelled op never calls back, so the
-			// awaited task then never completes.
+			// Uses the current SynchronizationContext.
 			op = Execute<T> ((result) => {
 				wrapperTask.TrySetResult (result);
 			});
+			if (cancellationTokenSource != null && cancellationTokenSource.IsCancellationRequested)
+				op.Cancel ();
 
 			return await wrapperTask.Task;
 		}
