@@ -103,9 +103,9 @@ public class WindowsHostInfo : IHostInfo
 	{
 		try {
 			// The list format prints lines like "Version=10.0". The call times out after 5
-			// seconds.
+			// seconds; Shell gives null then, or when wmic is missing.
 			var result = Shell.Execute("wmic", $"{alias} get {property} /format:list", TimeSpan.FromSeconds(5.0));
-			foreach (var line in result.Split('\n')) {
+			foreach (var line in result?.Split('\n') ?? new string[0]) {
 				if (line.StartsWith(property, StringComparison.OrdinalIgnoreCase)) {
 					var parts = line.Split(new[] { '=' }, StringSplitOptions.RemoveEmptyEntries);
 					// A value containing '=' splits into more than two parts and is skipped.
