@@ -89,23 +89,23 @@ public class HttpClientHTTPExecutor : IHTTPExecutor
 				}
 				var req = new HttpRequestMessage (method, request.URL.AbsoluteUri);
 
-				foreach (var header in request.Headers) {
-					// Headers.Add validates names; content headers such as Content-Type throw
-					// here, which escapes the try below and skips the callback.
-					req.Headers.Add (header.Key, header.Value);
-				}
-
-				if (request.BodySerializer != null) {
-					var requestBody = request.BodySerializer ();
-					req.Content = new ByteArrayContent (requestBody.Data);
-					req.Content.Headers.Add ("Content-Type", requestBody.ContentType);
-				}
-
 				var statusCode = 0;
 				var headers = new HTTPHeaderCollection ();
 				byte [] body = new byte [0];
 				HTTPError? error = null;
 				try {
+					foreach (var header in request.Headers) {
+						// Headers.Add validates names; content headers such as Content-Type throw
+						// here and come back as the result's error.
+						req.Headers.Add (header.Key, header.Value);
+					}
+
+					if (request.BodySerializer != null) {
+						var requestBody = request.BodySerializer ();
+						req.Content = new ByteArrayContent (requestBody.Data);
+						req.Content.Headers.Add ("Content-Type", requestBody.ContentType);
+					}
+
 					// Cancellation surfaces as an exception and becomes an HTTPError, but the
 					// request layer drops it because the op is cancelled.
 					var response = await client.SendAsync (req, op.Token);

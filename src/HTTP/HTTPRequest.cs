@@ -123,8 +123,8 @@ namespace WelbeBex.Xplat.HTTP
 				Headers ["User-Agent"] = executor.UserAgent;
 
 			IHTTPOperation op = null;
-			// The callback can run before executor.Execute returns, leaving op null; such a result
-			// is logged and dropped, not delivered.
+			// The callback can run before executor.Execute returns, leaving op null; the caller
+			// can't have cancelled it yet, so such a result is delivered.
 			op = executor.Execute (this, (result) => {
 				var response = new HTTPResponse (result.StatusCode, result.Headers, result.Body);
 
@@ -181,8 +181,9 @@ namespace WelbeBex.Xplat.HTTP
 						bodyInstance.Deserialize (result.Body);
 						responseBody = (T) (object) bodyInstance;
 					} else {
-						// Thrown on the executor's thread, so the result handler is never called.
-						throw new InvalidOperationException ("Invalid responseBodyType passed. Types must be one of: String, JSONObject, JSONArray, Android.Graphics.Bitmap, or any type implementing the IHTTPResponseBodyType interface.");
+						// Handed to the result handler as the error, since a throw here would end
+						// on the executor's thread and the handler would never be called.
+						error = new HTTPError ("Invalid responseBodyType passed. Types must be one of: String, JSONObject, JSONArray, Android.Graphics.Bitmap, or any type implementing the IHTTPResponseBodyType interface.");
 					}
 				}
 
@@ -191,7 +192,7 @@ namespace WelbeBex.Xplat.HTTP
 					error = new HTTPError ($"{response.StatusCode} {response.StatusMessage}", response.StatusCode);
 
 				// Results of cancelled operations are dropped silently.
-				if (op != null && !op.IsCancelled) {
+				if (op == null || !op.IsCancelled) {
 					// With a context, the handler is posted to it; otherwise it runs on the
 					// executor's thread.
 					if (resultContext != null) {

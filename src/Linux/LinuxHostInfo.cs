@@ -17,8 +17,7 @@ public class LinuxHostInfo : IHostInfo
 			var result = Shell.Execute("lsb_release", "-d")?.Trim();
 			if (!String.IsNullOrEmpty(result)) {
 				var matchOptions = RegexOptions.IgnoreCase | RegexOptions.Multiline;
-				// An empty match leaves an empty string, which is returned instead of the fallback
-				// text.
+				// No match leaves an empty string, which gets the fallback text below.
 				result = Regex.Match(result, @"Description:[\s+](?<description>.+)\n?", matchOptions)?.Groups["description"]?.Value;
 			}
 			else {
@@ -26,7 +25,7 @@ public class LinuxHostInfo : IHostInfo
 				result = Shell.Execute("cat", "/etc/issue")?.Trim().Split('\n')?.FirstOrDefault();
 			}
 
-			return result ?? "Unknown Linux distribution";
+			return string.IsNullOrEmpty(result) ? "Unknown Linux distribution" : result;
 		}
 	}
 

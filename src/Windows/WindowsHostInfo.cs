@@ -45,7 +45,7 @@ public class WindowsHostInfo : IHostInfo
 	{
 		// Returns null when the key or value is missing; no fallback text is applied, unlike the
 		// WMI-backed properties.
-		var key = Registry.LocalMachine.OpenSubKey(@"Software\Microsoft\Cryptography");
+		using var key = Registry.LocalMachine.OpenSubKey(@"Software\Microsoft\Cryptography");
 		if (key != null) {
 			Console.WriteLine(key.GetValue("MachineGuid"));
 			return key.GetValue("MachineGuid") as string;

@@ -49,11 +49,11 @@ public class macOSHostInfo : DarwinHostInfo, IHostInfo
 			if (!string.IsNullOrEmpty(HardwareDataTypeProfile)) {
 				var matchOptions = RegexOptions.IgnoreCase | RegexOptions.Multiline;
 				// Match never returns null, so when nothing matches the result is an empty string,
-				// not null, and the base fallback is not reached.
+				// which gets the base fallback below.
 				description = Regex.Match(HardwareDataTypeProfile, @"Model Identifier:[\s+](?<device>.+)", matchOptions)?.Groups["device"]?.Value;
 			}
 
-			return description ?? base.DeviceDescription;
+			return string.IsNullOrEmpty(description) ? base.DeviceDescription : description;
 		}
 	}
 
@@ -65,7 +65,7 @@ public class macOSHostInfo : DarwinHostInfo, IHostInfo
 				uuid = Regex.Match(HardwareDataTypeProfile, @"Hardware UUID:[\s+](?<uuid>.+)", matchOptions)?.Groups["uuid"]?.Value;
 			}
 
-			return uuid ?? "unknown";
+			return string.IsNullOrEmpty(uuid) ? "unknown" : uuid;
 		}
 	}
 

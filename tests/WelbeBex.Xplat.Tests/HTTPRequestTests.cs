@@ -24,6 +24,22 @@ public class HTTPRequestTests
 		}
 	}
 
+	class Immediate : IHTTPExecutor, IHTTPOperation
+	{
+		public string UserAgent => "immediate";
+		public bool IsCancelled => false;
+
+		public void Cancel ()
+		{
+		}
+
+		public IHTTPOperation Execute (HTTPRequest request, Action<HTTPExecutorResult> resultHandler)
+		{
+			resultHandler (new HTTPExecutorResult (200, new HTTPHeaderCollection (), "now"u8.ToArray (), null));
+			return this;
+		}
+	}
+
 	[Fact]
 	public async Task Get_ByCallback_SendsHeadersAndGivesStringAndBytes ()
 	{
@@ -60,6 +76,9 @@ public class HTTPRequestTests
 		Assert.Equal ("{\"a\":1}", Encoding.UTF8.GetString (seen.Body));
 		Assert.Equal ("application/json", seen.Headers ["Content-Type"]);
 		Assert.Equal ("Basic " + Convert.ToBase64String ("user:pass"u8.ToArray ()), seen.Headers ["Authorization"]);
+
+		var misplaced = await new HTTPRequest (HTTPMethod.GET, server.Url).WithHeader ("Content-Type", "text/plain").ExecuteRawAsync ().WaitAsync (TimeSpan.FromSeconds (10));
+		Assert.NotNull (misplaced.Error);
 	}
 
 	[Fact]
@@ -139,6 +158,7 @@ public class HTTPRequestTests
 			return (200, "text/plain", "done"u8.ToArray ());
 		});
 		Assert.Equal ("done", (await new HTTPRequest (HTTPMethod.GET, server.Url).ExecuteAsync<string> ()).Body);
+		Assert.Equal ("now", (await new HTTPRequest (HTTPMethod.GET, server.Url).WithExecutor (new Immediate ()).ExecuteAsync<string> ().WaitAsync (TimeSpan.FromSeconds (10))).Body);
 
 		var whileWaiting = new CancellationTokenSource (200);
 		await Assert.ThrowsAsync<TaskCanceledException> (() => new HTTPRequest (HTTPMethod.GET, server.Url + "slow").ExecuteAsync<string> (whileWaiting).WaitAsync (TimeSpan.FromSeconds (10)));
