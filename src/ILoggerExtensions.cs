@@ -9,27 +9,27 @@ namespace WelbeBex.Xplat
 /// </summary>
 internal static class ILoggerExtensions
 {
-	public static void Trace(this global::Microsoft.Extensions.Logging.ILogger logger, object message, Exception? exception = null, string? scope = null)
+	public static void Trace(this ILogger logger, object message, Exception? exception = null, string? scope = null)
 	{
 		logger?.LogTrace(exception, EnsureMessage(message, scope));
 	}
 
-	public static void Debug(this global::Microsoft.Extensions.Logging.ILogger logger, object message, Exception? exception = null, string? scope = null)
+	public static void Debug(this ILogger logger, object message, Exception? exception = null, string? scope = null)
 	{
 		logger?.LogDebug(exception, EnsureMessage(message, scope));
 	}
 
-	public static void Info(this global::Microsoft.Extensions.Logging.ILogger logger, object message, Exception? exception = null, string? scope = null)
+	public static void Info(this ILogger logger, object message, Exception? exception = null, string? scope = null)
 	{
 		logger?.LogInformation(exception, EnsureMessage(message, scope));
 	}
 
-	public static void Warning(this global::Microsoft.Extensions.Logging.ILogger logger, object message, Exception? exception = null, string? scope = null)
+	public static void Warning(this ILogger logger, object message, Exception? exception = null, string? scope = null)
 	{
 		logger?.LogWarning(exception, EnsureMessage(message, scope));
 	}
 
-	public static void Error(this global::Microsoft.Extensions.Logging.ILogger logger, object message, Exception? exception = null, string? scope = null)
+	public static void Error(this ILogger logger, object message, Exception? exception = null, string? scope = null)
 	{
 		logger?.LogError(exception, EnsureMessage(message, scope));
 	}
