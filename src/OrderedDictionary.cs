@@ -26,8 +26,7 @@ public class OrderedDictionary<TKey, TValue> : IDictionary<TKey, TValue>
 		get
 		{
 			lock (locker) {
-				var kv = dictionary[key];
-				return kv.Value;
+				return dictionary[key].Value;
 			}
 		}
 		set
@@ -138,7 +137,7 @@ public class OrderedDictionary<TKey, TValue> : IDictionary<TKey, TValue>
 
 	public bool Remove(KeyValuePair<TKey, TValue> item)
 	{
-		return ((IDictionary<TKey, TValue>)this).Remove(item.Key);
+		return Remove(item.Key);
 	}
 
 	public bool TryGetValue(TKey key, out TValue value)

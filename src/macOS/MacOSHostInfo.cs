@@ -91,8 +91,7 @@ public class macOSHostInfo : DarwinHostInfo, IHostInfo
 	public override float ScreenDensity {
 		get {
 			// Example: 2880 pixels over 1440 points gives 2. The larger axis ratio wins.
-			var density = Math.Max((float)ScreenWidthPixels / (float)ScreenWidthPoints, (float)ScreenHeightPixels / (float)ScreenHeightPoints);
-			return density;
+			return Math.Max(ScreenWidthPixels / ScreenWidthPoints, ScreenHeightPixels / ScreenHeightPoints);
 		}
 	}
 
