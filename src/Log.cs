@@ -10,7 +10,7 @@ namespace WelbeBex.Xplat
 /// </summary>
 internal static class Log
 {
-    // Virtual messages are those that usually aren't interesting, but they might be useful.
+    // Trace messages are those that usually aren't interesting, but they might be useful.
     public static void Trace(object message, Exception? exception = null) => Bootstrapper.Logger.Trace(message, exception);
     /// <summary>
     /// Each level maps one-to-one onto the ILogger extension of the same name.
